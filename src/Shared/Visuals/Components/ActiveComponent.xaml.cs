@@ -1,5 +1,6 @@
 /*
- * Code-behind for an empty view; the constructor only loads the markup.
+ * Code-behind for the view that shows its window's Body, the product's own controls; the constructor
+ * only loads the markup.
  */
 namespace TalvaVel.Shared.Visuals.Components
 {

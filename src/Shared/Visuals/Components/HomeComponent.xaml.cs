@@ -73,6 +73,18 @@ namespace TalvaVel.Shared.Visuals.Components
 			}
 		}
 
+		private void HandleServiceEnableClick(object sender, RoutedEventArgs e)
+		{
+			try
+			{
+				Service.Enable();
+			}
+			catch (Exception ex)
+			{
+				Logger.Error(ex);
+			}
+		}
+
 		private void RefreshStartup(bool enabled)
 		{
 			if (Startup.IsChecked != enabled)

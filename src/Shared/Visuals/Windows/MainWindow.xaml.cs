@@ -199,6 +199,33 @@ namespace TalvaVel.Shared.Visuals.Windows
             Product.Open();
         }
 
+        private void HandleOpenClick(object sender, RoutedEventArgs e)
+        {
+            Product.Open();
+        }
+
+        private void HandleProductToggleClick(object sender, RoutedEventArgs e)
+        {
+            Product.Toggle();
+        }
+
+        private void HandleServiceToggleClick(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                Service.Toggle();
+            }
+            catch (Exception error)
+            {
+                Logger.Error(error);
+            }
+        }
+
+        private void HandleQuitClick(object sender, RoutedEventArgs e)
+        {
+            Product.Quit();
+        }
+
         private void HandleWindowVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
         {
             if (IsVisible == false)
