@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using Microsoft.Win32;
 using TalvaVel.Common.Messages;
 using TalvaVel.Common.Utilities;
+using TalvaVel.Vision.Utilities;
 using Xunit;
 
 namespace TalvaVel.Tests
@@ -30,6 +31,22 @@ namespace TalvaVel.Tests
             }
 
             Assert.Equal(new[] { true, false, false }, received);
+        }
+
+        [Fact]
+        public void TheFirstRunTurnsStartingWithWindowsOnOnlyOnce()
+        {
+            Registry.CurrentUser.CreateSubKey(@"SOFTWARE\Microsoft\Windows\CurrentVersion\Run").Dispose();
+            Preferences.Instance.StartupInitiated = false;
+            Launcher.Disable();
+
+            Launcher.Initiate(Preferences.Instance);
+            Assert.True(Launcher.IsEnabled());
+            Assert.True(Preferences.Instance.StartupInitiated);
+
+            Launcher.Disable();
+            Launcher.Initiate(Preferences.Instance);
+            Assert.False(Launcher.IsEnabled());
         }
     }
 }
