@@ -33,8 +33,9 @@ namespace TalvaVel.Common.Utilities
 
                 try
                 {
-                    // A start has been recorded before, so this one is the user coming back.
-                    if (_preferences != null && _preferences.TrackerProductStarted && !_preferences.TrackerProductReturned)
+                    // A start has been recorded before, so this one is the user coming back; like every
+                    // other event, it is neither sent nor flagged without an address.
+                    if (_url != null && _preferences != null && _preferences.TrackerProductStarted && !_preferences.TrackerProductReturned)
                     {
                         _preferences.TrackerProductReturned = true;
 
