@@ -99,8 +99,8 @@ namespace TalvaVel.Common.Utilities
 
             SentrySdk.ConfigureScope((scope) =>
             {
-                // Sets the shared scope level to Fatal; exception reports replace it with their
-                // own level in the per-event scope.
+                // Sets the shared scope level to Fatal; exception and message reports replace it
+                // with their own level in the per-event scope.
                 scope.Level = SentryLevel.Fatal;
             });
 
@@ -141,9 +141,12 @@ namespace TalvaVel.Common.Utilities
             {
                 try
                 {
-                    // Messages pass their level as an argument instead of setting it on the scope.
+                    // Messages also set their level on the per-event scope, which would
+                    // otherwise carry the shared Fatal level over the one passed as an argument.
                     SentrySdk.CaptureMessage(message, scope =>
                     {
+                        scope.Level = level;
+
                         Enrich(scope);
                         Identify(scope);
                     }, level);

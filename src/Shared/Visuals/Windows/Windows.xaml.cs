@@ -145,10 +145,14 @@ namespace TalvaVel.Shared.Visuals.Windows
             await Task.Yield();
 
             // On cancellation the window is concealed, which ends the modal frame. The true
-            // argument routes the callback through the captured synchronization context.
+            // argument routes the callback through the captured synchronization context. A token
+            // cancelled before registering runs Conceal at once, so the window is then not shown.
             using (CancellationTokenRegistration registration = cancellationToken.Register(Conceal, true))
             {
-                DisplayModal();
+                if (!cancellationToken.IsCancellationRequested)
+                {
+                    DisplayModal();
+                }
             }
         }
 

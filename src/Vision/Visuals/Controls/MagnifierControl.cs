@@ -25,7 +25,8 @@ namespace TalvaVel.Vision.Visuals.Controls
     {
         /// <summary>
         /// Evaluated once per process. In the designer a plain placeholder window is built and
-        /// _handle stays zero, so every magnifier call below is skipped.
+        /// _handle stays zero, so every magnifier call below is skipped; DestroyWindowCore
+        /// destroys whichever window BuildWindowCore returned.
         /// </summary>
         private static readonly bool IsInDesignMode = DesignerProperties.GetIsInDesignMode(new DependencyObject());
 
@@ -153,9 +154,9 @@ namespace TalvaVel.Vision.Visuals.Controls
 
         protected override void DestroyWindowCore(HandleRef hwnd)
         {
-            if (_handle != IntPtr.Zero)
+            if (hwnd.Handle != IntPtr.Zero)
             {
-                User32.DestroyWindow(_handle);
+                User32.DestroyWindow(hwnd.Handle);
 
                 // Zeroed so that the property setters, Resize and Refresh skip the destroyed
                 // window.
