@@ -46,15 +46,15 @@ namespace TalvaVel.Common.Utilities
                     // later Disable is not undone on the next start.
                     if (preferences != null && !preferences.StartupInitiated)
                     {
-                        using var openKey1 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                        using var openKey2 = openKey1.OpenSubKey(_subkey, true);
+                        using var baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                        using var runKey = baseKey.OpenSubKey(_subkey, true);
 
-                        if (openKey2 == null)
+                        if (runKey == null)
                         {
                             throw new Exception("The registry key does not exist.");
                         }
 
-                        openKey2.SetValue(_name, _data);
+                        runKey.SetValue(_name, _data);
 
                         preferences.StartupInitiated = true;
                     }
@@ -74,16 +74,16 @@ namespace TalvaVel.Common.Utilities
         {
             lock (_guard)
             {
-                using var openKey1 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                using var openKey2 = openKey1.OpenSubKey(_subkey, true);
+                using var baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                using var runKey = baseKey.OpenSubKey(_subkey, true);
 
-                if (openKey2 == null)
+                if (runKey == null)
                 {
                     // Unlike in Initiate, errors here are not caught and reach the caller.
                     throw new Exception("The registry key does not exist.");
                 }
 
-                openKey2.SetValue(_name, _data);
+                runKey.SetValue(_name, _data);
 
                 Tracker.RecordLauncherEnabled();
 
@@ -95,12 +95,12 @@ namespace TalvaVel.Common.Utilities
         {
             lock (_guard)
             {
-                using var openKey1 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                using var openKey2 = openKey1.OpenSubKey(_subkey, true);
+                using var baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                using var runKey = baseKey.OpenSubKey(_subkey, true);
                 
                 // Passing false tolerates a missing value and the null check tolerates a missing
                 // key, so disabling twice does not throw.
-                openKey2?.DeleteValue(_name, false);
+                runKey?.DeleteValue(_name, false);
 
                 Tracker.RecordLauncherDisabled();
 
@@ -112,10 +112,10 @@ namespace TalvaVel.Common.Utilities
         {
             lock (_guard)
             {
-                using var openKey1 = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
-                using var openKey2 = openKey1.OpenSubKey(_subkey, false);
+                using var baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry64);
+                using var runKey = baseKey.OpenSubKey(_subkey, false);
 
-                var data = openKey2?.GetValue(_name)?.ToString();
+                var data = runKey?.GetValue(_name)?.ToString();
 
                 // Requires an exact, case-sensitive match with this executable's path, so an entry
                 // that points to the program in another folder counts as disabled.

@@ -177,23 +177,21 @@ namespace TalvaVel.Common.Utilities
         {
             Tracker.RecordProductQuitting();
 
-            var message1 = new ProductQuitting
+            var message = new ProductQuitting
             {
                 Cancel = false,
             };
 
-            OnQuitting(message1);
+            OnQuitting(message);
 
             // Any ProductQuitting handler that sets Cancel stops the quit before ProductQuitted is
             // sent; otherwise the WPF application shuts down, which needs Application.Current to
             // exist.
-            if (!message1.Cancel)
+            if (!message.Cancel)
             {
                 Tracker.RecordProductQuitted();
 
-                var message2 = new ProductQuitted();
-
-                OnQuitted(message2);
+                OnQuitted(new ProductQuitted());
 
                 Application.Current.Shutdown();
             }
