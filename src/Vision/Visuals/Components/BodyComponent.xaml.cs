@@ -130,7 +130,7 @@ namespace TalvaVel.Vision.Visuals.Components
             {
                 if (this._magnifier is not null)
                 {
-                    // Closing raises Closed, which runs HandleMmagnifierClosed to drop the
+                    // Closing raises Closed, which runs HandleMagnifierClosed to drop the
                     // reference and reset the start button.
                     this._magnifier.Close();
                 }
@@ -141,13 +141,13 @@ namespace TalvaVel.Vision.Visuals.Components
             }
         }
 
-        private void HandleMmagnifierClosed(object? sender, EventArgs e)
+        private void HandleMagnifierClosed(object? sender, EventArgs e)
         {
             try
             {
                 // A closed WPF window cannot be shown again, so the reference is dropped and the
                 // next start creates a new window.
-                this._magnifier!.Closed -= this.HandleMmagnifierClosed;
+                this._magnifier!.Closed -= this.HandleMagnifierClosed;
                 this._magnifier = null;
                 this.Runner.Started = false;
             }
@@ -180,7 +180,7 @@ namespace TalvaVel.Vision.Visuals.Components
                         Zoom = this.Zoom.Value
                     };
 
-                    this._magnifier.Closed += this.HandleMmagnifierClosed;
+                    this._magnifier.Closed += this.HandleMagnifierClosed;
                 }
 
                 this._magnifier.Show();
