@@ -76,11 +76,10 @@ namespace TalvaVel.Shared.Visuals.Controls
 
 		private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var s = (WebBrowserControl)d;
-			var p = e.NewValue as string;
+			var control = (WebBrowserControl)d;
 			// Every new value, including null, goes straight to Navigate; nothing here checks for
 			// null or empty.
-			s.Navigate(p);
+			control.Navigate(e.NewValue as string);
 		}
 	}
 }

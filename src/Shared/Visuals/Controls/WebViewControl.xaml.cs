@@ -80,9 +80,8 @@ namespace TalvaVel.Shared.Visuals.Controls
 
 		private static void OnSourceChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
 		{
-			var s = (WebViewControl)d;
-			var p = e.NewValue as string;
-			s.Navigate(p);
+			var control = (WebViewControl)d;
+			control.Navigate(e.NewValue as string);
 		}
 
 		private void HandleLoaded(object sender, RoutedEventArgs e)
