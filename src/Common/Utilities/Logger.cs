@@ -16,7 +16,7 @@ namespace TalvaVel.Common.Utilities
 {
     internal static class Logger
     {
-        private static System.IDisposable _instance;
+        private static IDisposable _instance;
         private static readonly object _guard = new();
 
         public static IDisposable Initiate(string dsn, float rate)

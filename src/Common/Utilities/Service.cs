@@ -13,7 +13,7 @@ namespace TalvaVel.Common.Utilities
 {
     internal static class Service
     {
-        private static System.IDisposable _instance;
+        private static IDisposable _instance;
         private static bool _enabled = false;
         private static Addon _addon;
         private static PreferencesBase _preferences;

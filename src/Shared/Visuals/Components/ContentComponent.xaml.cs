@@ -17,14 +17,14 @@ namespace TalvaVel.Shared.Visuals.Components
 		{
 			InitializeComponent();
 			Publisher<ProductToggled>.Subscribe(HandleProductToggled);
-			Tabs.SelectedItem = Product.Enabled ? ActiveTab : (object)PassiveTab;
+			Tabs.SelectedItem = Product.Enabled ? ActiveTab : PassiveTab;
         }
 
 		private void HandleProductToggled(ProductToggled message)
 		{
 			this.Dispatch(new Action(() =>
 			{
-				Tabs.SelectedItem = message.Enabled ? ActiveTab : (object)PassiveTab;
+				Tabs.SelectedItem = message.Enabled ? ActiveTab : PassiveTab;
             }));
         }
     }

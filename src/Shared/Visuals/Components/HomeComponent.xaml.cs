@@ -25,14 +25,14 @@ namespace TalvaVel.Shared.Visuals.Components
 			Startup.IsChecked = Launcher.Enabled;
 			Startup.Checked += HandleStartupChecked;
 			Startup.Unchecked += HandleStartupUnchecked;
-			Tabs.SelectedItem = Service.Enabled ? ContentTab : (object)ServiceTab;
+			Tabs.SelectedItem = Service.Enabled ? ContentTab : ServiceTab;
 		}
 
 		private void HandleServiceToggled(ServiceToggled message)
 		{
 			this.Dispatch(new Action(() =>
 			{
-				Tabs.SelectedItem = message.Enabled ? ContentTab : (object)ServiceTab;
+				Tabs.SelectedItem = message.Enabled ? ContentTab : ServiceTab;
             }));
         }
 

@@ -21,7 +21,7 @@ using TalvaVel.Vision.Utilities;
 
 namespace TalvaVel.Vision.Visuals.Controls
 {
-    internal class MagnifierControl : System.Windows.Interop.HwndHost
+    internal class MagnifierControl : HwndHost
     {
         /// <summary>
         /// Evaluated once per process. In the designer a plain placeholder window is built and
