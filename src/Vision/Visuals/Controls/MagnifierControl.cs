@@ -136,16 +136,11 @@ namespace TalvaVel.Vision.Visuals.Controls
             // The tool's own top-level window is passed to ExcludeWindow so the magnifier doesn't
             // capture it into the magnified image.
             var applicationHandle = ((HwndSource)PresentationSource.FromVisual(this)).Handle;
-            var excludedHandles = new[]
-            {
-                applicationHandle
-            };
-            
-            Magnifier.ExcludeWindow(_handle, excludedHandles);
+
+            Magnifier.ExcludeWindow(_handle, new[] { applicationHandle });
 
             // A lens or zoom set before the window existed was only stored; both are applied here.
-            var scheme = Index.Find(_lens);
-            Magnifier.ColorWindow(_handle, scheme);
+            Magnifier.ColorWindow(_handle, Index.Find(_lens));
 
             Magnifier.MagnifyWindow(_handle, _zoom);
 
@@ -170,9 +165,7 @@ namespace TalvaVel.Vision.Visuals.Controls
 
             // WPF sizes are in device-independent units; the DPI scale converts them to the pixel
             // size the native window needs.
-            var dpi = VisualTreeHelper.GetDpi(this);
-
-            Resize(sizeInfo.NewSize, dpi);
+            Resize(sizeInfo.NewSize, VisualTreeHelper.GetDpi(this));
         }
 
         protected override void OnDpiChanged(DpiScale oldDpi, DpiScale newDpi)
@@ -194,8 +187,7 @@ namespace TalvaVel.Vision.Visuals.Controls
                     
                     if (_handle != IntPtr.Zero)
                     {
-                        var scheme = Index.Find(_lens);
-                        Magnifier.ColorWindow(_handle, scheme);
+                        Magnifier.ColorWindow(_handle, Index.Find(_lens));
                     }
                 }
             }
@@ -216,9 +208,7 @@ namespace TalvaVel.Vision.Visuals.Controls
                     zoom = 1;
                 }
 
-                var diff = Math.Abs(_zoom - zoom);
-                
-                if (diff > 0.0001f)
+                if (Math.Abs(_zoom - zoom) > 0.0001f)
                 {
                     _zoom = zoom;
                     
