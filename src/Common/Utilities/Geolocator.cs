@@ -31,11 +31,11 @@ namespace TalvaVel.Common.Utilities
                 // All three steps share this token, so time spent waiting for the network comes
                 // out of query time. If both waits reach their one-minute caps, about one minute
                 // remains, room for only a few attempts 20 seconds apart.
-                using var intervalCts = new CancellationTokenSource(_locateTimeout);
+                using var timeoutCts = new CancellationTokenSource(_locateTimeout);
 
-                await EnsureAvailableAsync(intervalCts.Token).ConfigureAwait(false);
-                await EnsureOnlineAsync(intervalCts.Token).ConfigureAwait(false);
-                code = await QueryAsync(intervalCts.Token).ConfigureAwait(false);
+                await EnsureAvailableAsync(timeoutCts.Token).ConfigureAwait(false);
+                await EnsureOnlineAsync(timeoutCts.Token).ConfigureAwait(false);
+                code = await QueryAsync(timeoutCts.Token).ConfigureAwait(false);
             }
             catch (OperationCanceledException ex)
             {
@@ -55,8 +55,8 @@ namespace TalvaVel.Common.Utilities
         {
             try
             {
-                using var intervalCts = new CancellationTokenSource(_ensureTimeout);
-                using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, intervalCts.Token);
+                using var timeoutCts = new CancellationTokenSource(_ensureTimeout);
+                using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, timeoutCts.Token);
                 await Network.EnsureAvailableAsync(linkedCts.Token).ConfigureAwait(false);
             }
             catch (Exception ex)
@@ -69,8 +69,8 @@ namespace TalvaVel.Common.Utilities
         {
             try
             {
-                using var intervalCts = new CancellationTokenSource(_ensureTimeout);
-                using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, intervalCts.Token);
+                using var timeoutCts = new CancellationTokenSource(_ensureTimeout);
+                using var linkedCts = CancellationTokenSource.CreateLinkedTokenSource(token, timeoutCts.Token);
                 await Network.EnsureOnlineAsync(linkedCts.Token).ConfigureAwait(false);
             }
             catch (Exception ex)
