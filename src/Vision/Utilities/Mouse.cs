@@ -17,22 +17,22 @@ namespace TalvaVel.Vision.Utilities
         {
             add
             {
-                bool ready = _poll is null;
+                bool wasEmpty = _poll is null;
 
                 _poll += value;
 
-                if (ready && _poll is not null)
+                if (wasEmpty && _poll is not null)
                 {
                     CompositionTarget.Rendering += OnRenderFrame;
                 }
             }
             remove
             {
-                bool ready = _poll is not null;
+                bool hadHandlers = _poll is not null;
 
                 _poll -= value;
 
-                if (ready && _poll is null)
+                if (hadHandlers && _poll is null)
                 {
                     CompositionTarget.Rendering -= OnRenderFrame;
                 }
