@@ -24,12 +24,12 @@ namespace TalvaVel.Shared.Visuals.Windows
             Conceal();
         }
 
-        private void HandleCancelChecked(object sender, RoutedEventArgs e)
+        private void HandleSilenceChecked(object sender, RoutedEventArgs e)
         {
             Silenced = true;
         }
 
-        private void HandleCancelUnchecked(object sender, RoutedEventArgs e)
+        private void HandleSilenceUnchecked(object sender, RoutedEventArgs e)
         {
             Silenced = false;
         }
